@@ -38,6 +38,7 @@ while ((line = Console.ReadLine()) != null)
             Player.Wait(Number(1));
             break;
         case "show":
+            Console.WriteLine($"  (sound volume {AudioListener.volume})");
             foreach (var go in Player.Objects.Where(g => g.activeInHierarchy))
             {
                 string where = go.transform is RectTransform rect ? $"anchored {rect.anchoredPosition}" : $"at {go.transform.position}";
