@@ -87,7 +87,7 @@ namespace QuanoRen.Core.Helpers
                 {
                     md.GetIndices(tempIndices, material);
                     // Indices are read in threes, so each submesh is taken as a triangle list.
-                    for (int i = 0; i < tempIndices.Length; i += 3)
+                    for (int i = 0; i < md.GetSubMesh(material).indexCount; i += 3)
                     {
                         if (flip)
                         {
