@@ -172,6 +172,8 @@ namespace UnityEngine.EventSystems
                         button.onClick.Invoke();
                         break;
                     }
+            if (state == PointerEventData.FramePressState.Released)
+                pressed = null;
         }
     }
 }
