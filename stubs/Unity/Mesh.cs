@@ -16,7 +16,7 @@ namespace Unity.Collections
         public NativeArray(int length, Allocator allocator) => items = new T[length];
         internal NativeArray(T[] items) => this.items = items;
         public int Length => items.Length;
-        public T this[int index] { get => items[index]; set => items[index] = value; }
+        public T this[int index] => items[index];
         public NativeArray<U> Reinterpret<U>() where U : struct => (NativeArray<U>)(object)this;
         public void Dispose() => items = null;
         public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)items).GetEnumerator();
