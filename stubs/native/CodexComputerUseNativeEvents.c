@@ -1,4 +1,4 @@
-/* Stand-in of the macOS mouse-monitor plug-in of Codex Computer Use (a device stand-in):
+/* Stand-in of the bridge's native macOS mouse monitor (a device stand-in):
    the test player posts mouse events through the driver entries at the bottom. */
 #define _POSIX_C_SOURCE 200809L
 #include <time.h>
