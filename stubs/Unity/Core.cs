@@ -196,12 +196,6 @@ namespace UnityEngine
         public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
     }
 
-    public static class Time
-    {
-        public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
-    }
-
     public static class Screen
     {
         public static int width { get; internal set; } = 1280;

@@ -54,8 +54,6 @@ namespace UnityEngine
 
         public static void Frame(float deltaTime = 1 / 60f)
         {
-            Time.deltaTime = deltaTime;
-            Time.time += deltaTime;
             var live = scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.awoken).ToList();
             foreach (var b in live.Where(b => !b.started && Runs(b)))
             {

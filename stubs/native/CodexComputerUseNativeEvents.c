@@ -7,7 +7,7 @@ typedef struct { float x, y; int type; double timestamp; } MouseEvent;
 
 enum { QueueSize = 64 };
 static MouseEvent last, queue[QueueSize];
-static int installed, lastFresh, head, count, leftPressed;
+static int lastFresh, head, count, leftPressed;
 static int hasWindow;
 static float windowScale, windowWidth, windowHeight;
 
@@ -16,7 +16,8 @@ static void put(MouseEvent e, float *x, float *y, int *type, double *timestamp)
     *x = e.x; *y = e.y; *type = e.type; *timestamp = e.timestamp;
 }
 
-void CodexComputerUseInstallEventMonitor(void) { installed = 1; }
+/* Events are recorded from the start, so there is nothing to install. */
+void CodexComputerUseInstallEventMonitor(void) { }
 
 int CodexComputerUseGetLastMouseEvent(float *x, float *y, int *type, double *timestamp)
 {
