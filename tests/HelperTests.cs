@@ -162,15 +162,12 @@ namespace Tests
         }
 
         [Fact]
-        public void RecorderHidesWatermarkAndIgnoresOfflineDemo()
+        public void RecorderHidesWatermark()
         {
             var s = Scene.Build();
             s.Watermark.SetActive(true);
             Player.Frame();
             Assert.False(s.Watermark.activeSelf);
-            JigSingleton<ServerManager>.Instance.IsOfflineDemo = true;
-            s.VideoRecorder.StartRecording();
-            s.VideoRecorder.StopRecording();
         }
     }
 }

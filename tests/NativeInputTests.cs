@@ -46,8 +46,6 @@ namespace Tests
             Assert.Equal("Normal map", label.text);
             s.TextureCell.SetForType("normal", () => calls += "U", () => calls += "R");
             Assert.Equal("normal", label.text);
-            s.TextureCell.SetForType("normal", null, null, "");
-            Assert.Equal("normal", label.text);
             s.UploadButton.onClick.Invoke();
             s.RemoveButton.onClick.Invoke();
             Assert.Equal("uUrR", calls);

@@ -78,7 +78,7 @@ namespace Tests
         }
 
         [Fact]
-        public void MarkerOnAndOffSetPulseSoundColourAndPromptAlsoOnDisableAndWithoutUI()
+        public void MarkerOnAndOffSetPulseSoundColourAndPromptAlsoOnDisableDestroyAndWithoutUI()
         {
             var m = s.PlaneMarker;
             var ar = JigSingleton<ARManager>.Instance;
@@ -99,12 +99,20 @@ namespace Tests
 
             m.gameObject.SetActive(true);
             m.SetMarkerOn();
+            Assert.DoesNotContain("Exception", Log.Of(() => { Object.Destroy(m.gameObject); Player.Frame(); }));
+            Assert.False(m.IsOn);
+            Assert.Equal(ar.FindSurfaceString, s.ARPlacementText.text);
+
+            var again = Scene.Build();
+            m = again.PlaneMarker;
+            m.SetMarkerOn();
             Assert.True(m.PlaneMarkerPulse.activeSelf);
-            Object.Destroy(s.UIController);
+            Object.Destroy(again.UIController);
             Player.Frame();
             m.SetMarkerOff();
             Assert.False(m.IsOn || m.PlaneMarkerPulse.activeSelf);
-            Assert.Equal(ar.TapToPlaceString, s.ARPlacementText.text);
+            Assert.Equal(ar.TapToPlaceString, again.ARPlacementText.text);
+            Assert.DoesNotContain("Exception", Log.Of(() => Scene.Build()));
         }
 
         [Fact]

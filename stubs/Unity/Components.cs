@@ -7,7 +7,7 @@ namespace UnityEngine
     /// <summary>A perspective camera over the whole screen; rays start at the camera's position.</summary>
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
+        float fieldOfView = 60;
         public static Camera main => Player.Find<Camera>();
 
         float TanHalf => MathF.Tan(fieldOfView * Mathf.Deg2Rad / 2);
@@ -77,7 +77,7 @@ namespace UnityEngine
     public class Renderer : Behaviour
     {
         Material _material;
-        public Material material { get => _material ??= new Material(); set => _material = value; }
+        public Material material => _material ??= new Material();
     }
 
     public class AudioSource : Behaviour

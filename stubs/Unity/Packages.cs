@@ -1,7 +1,5 @@
-// Stand-ins of small package types: Unity.Collections (NativeArray), AOT (MonoPInvokeCallback), and the camera-orbit asset bl_CameraOrbit.
+// Stand-ins of small package types: AOT (MonoPInvokeCallback) and the camera-orbit asset bl_CameraOrbit.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace AOT

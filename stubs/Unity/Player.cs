@@ -129,6 +129,8 @@ namespace UnityEngine
             if (obj == null) return;
             if (obj is GameObject go)
             {
+                if (go.activeInHierarchy) ActivationChanged(go, false);
+                go.activeSelf = false;
                 foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (var c in go.components.ToList()) DestroyNow(c);
                 go.transform.SetParent(null);
