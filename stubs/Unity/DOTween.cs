@@ -175,16 +175,13 @@ namespace DG.Tweening
             return p => t.anchoredPosition = new Vector2(Lerp(from, to, p), t.anchoredPosition.y);
         });
 
-        public static Tweener DOFade(this Graphic g, float to, float duration) => new Tweener(g, duration, () =>
-        {
-            float from = g.color.a;
-            return p => g.color = new Color(g.color.r, g.color.g, g.color.b, Lerp(from, to, p));
-        });
+        public static Tweener DOFade(this Graphic g, float to, float duration) => Fade(g, () => g.color, c => g.color = c, to, duration);
+        public static Tweener DOFade(this Material m, float to, float duration) => Fade(m, () => m.color, c => m.color = c, to, duration);
 
-        public static Tweener DOFade(this Material m, float to, float duration) => new Tweener(m, duration, () =>
+        static Tweener Fade(object target, Func<Color> get, Action<Color> set, float to, float duration) => new Tweener(target, duration, () =>
         {
-            float from = m.color.a;
-            return p => m.color = new Color(m.color.r, m.color.g, m.color.b, Lerp(from, to, p));
+            float from = get().a;
+            return p => { var c = get(); set(new Color(c.r, c.g, c.b, Lerp(from, to, p))); };
         });
 
         public static Tweener DOScale(this Transform t, float to, float duration) => new Tweener(t, duration, () =>
