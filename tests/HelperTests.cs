@@ -59,30 +59,45 @@ namespace Tests
         }
 
         [Fact]
-        public void ExportsObjWithSubmeshesBothPathsAndFlip()
+        public void ExportsObjWithSubmeshesBothPathsFlipAndRegionalSeparators()
         {
             var m = new Mesh
             {
-                vertices = new[] { new Vector3(1, 2, 3), new Vector3(2, 3, 4), new Vector3(3, 4, 5), new Vector3(4, 5, 6) },
+                vertices = new[] { new Vector3(1.5f, 2, 3), new Vector3(2, 3, 4), new Vector3(3, 4, 5), new Vector3(4, 5, 6) },
                 normals = Enumerable.Repeat(new Vector3(1, 0, 0), 4).ToArray(),
                 uv = new[] { new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 0) },
                 subMeshCount = 2,
             };
-            m.SetTriangles(new[] { 0, 1, 2 }, 0);
-            m.SetTriangles(new[] { 0, 2, 3 }, 1);
+            m.SetTriangles(new[] { 0, 1, 2, 0, 2, 3 }, 0);
+            m.SetTriangles(new[] { 1, 2, 3 }, 1);
             var mf = new GameObject("m").AddComponent<MeshFilter>();
             mf.mesh = m;
             const string vt = "vt 0 1\nvt 1 1\nvt 1 0\nvt 0 0\n";
-            var plain = "o m\nv 1 2 3\nv 2 3 4\nv 3 4 5\nv 4 5 6\n" + string.Concat(Enumerable.Repeat("vn 1 0 0\n", 4)) + vt
-                + "f 1/1/1 2/2/2 3/3/3\nf 1/1/1 3/3/3 4/4/4\n";
+            var plain = "o m\nv 1.5 2 3\nv 2 3 4\nv 3 4 5\nv 4 5 6\n" + string.Concat(Enumerable.Repeat("vn 1 0 0\n", 4)) + vt
+                + "f 1/1/1 2/2/2 3/3/3\nf 1/1/1 3/3/3 4/4/4\nf 2/2/2 3/3/3 4/4/4\n";
             Assert.Equal(plain, ObjExporter.MeshToString(mf, old: true));
             Assert.Equal(plain, ObjExporter.MeshToString(mf));
-            Assert.Equal("o m\nv -1 2 3\nv -2 3 4\nv -3 4 5\nv -4 5 6\n" + string.Concat(Enumerable.Repeat("vn -1 0 0\n", 4)) + vt
-                + "f 2/2/2 1/1/1 3/3/3\nf 3/3/3 1/1/1 4/4/4\n", ObjExporter.MeshToString(mf, flip: true));
+            Assert.Equal("o m\nv -1.5 2 3\nv -2 3 4\nv -3 4 5\nv -4 5 6\n" + string.Concat(Enumerable.Repeat("vn -1 0 0\n", 4)) + vt
+                + "f 2/2/2 1/1/1 3/3/3\nf 3/3/3 1/1/1 4/4/4\nf 3/3/3 2/2/2 4/4/4\n", ObjExporter.MeshToString(mf, flip: true));
             var path = Path.GetTempFileName();
             ObjExporter.MeshToFile(mf, path);
             Assert.Equal(plain, File.ReadAllText(path));
             File.Delete(path);
+
+            var (culture, defaultCulture, lcAll) = (CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture, Environment.GetEnvironmentVariable("LC_ALL"));
+            try
+            {
+                SparkleTests.Env("LC_ALL", "de_DE.UTF-8");
+                MacOSNumberFormat.Apply();
+                Assert.Equal(plain, ObjExporter.MeshToString(mf));
+                Assert.Equal(plain, ObjExporter.MeshToString(mf, old: true));
+            }
+            finally
+            {
+                SparkleTests.Env("LC_ALL", lcAll);
+                CultureInfo.CurrentCulture = culture;
+                CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
+            }
         }
 
         [Fact]

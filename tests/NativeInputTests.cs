@@ -1,4 +1,8 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
 using Codex.ComputerUseBridge;
 using TMPro;
 using UnityEngine;
@@ -9,6 +13,17 @@ using M = Codex.ComputerUseBridge.ComputerUseNativeMacInputModule;
 
 namespace Tests
 {
+    /// <summary>A fresh copy of the player, the app and the bridge, on a machine without the native mouse monitor.</summary>
+    class WithoutNativeMonitor : AssemblyLoadContext
+    {
+        protected override Assembly Load(AssemblyName name) =>
+            new[] { "Example", "QuanoRen", "CodexComputerUseBridge", "UnityEngine" }.Contains(name.Name)
+                ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+
+        protected override IntPtr LoadUnmanagedDll(string name) =>
+            name == "CodexComputerUseNativeEvents" ? throw new DllNotFoundException(name) : IntPtr.Zero;
+    }
+
     // After the gizmo tests by name: native events switch the gizmo arrows off Unity input for good.
     public class NativeInputTests
     {
@@ -34,6 +49,26 @@ namespace Tests
             Assert.Equal((0f, false), (AudioListener.volume, s.SoundToggle.IsOn));
             Click(new Vector2(1220, 740));
             Assert.Equal((1f, true), (AudioListener.volume, s.SoundToggle.IsOn));
+        }
+
+        [Fact]
+        public void WithoutTheNativeMonitorTheMouseStillClicks()
+        {
+            var context = new WithoutNativeMonitor();
+            var unity = context.LoadFromAssemblyName(new AssemblyName("UnityEngine"));
+            object Call(string type, string method, params object[] args) => unity.GetType("UnityEngine." + type).GetMethod(method).Invoke(null, args);
+            var build = context.LoadFromAssemblyName(new AssemblyName("Example")).GetType("Scene").GetMethod("Build");
+            Assert.Contains("unavailable; falling back to Unity mouse position", Log.Of(() => build.Invoke(null, null)));
+            var at = Activator.CreateInstance(unity.GetType("UnityEngine.Vector2"), 1220f, 740f);
+            Assert.DoesNotContain("Exception", Log.Of(() =>
+            {
+                foreach (var down in new[] { true, false })
+                {
+                    Call("Player", "SetMouse", at, down);
+                    Call("Player", "Frame", 1 / 60f);
+                }
+            }));
+            Assert.Equal(0f, unity.GetType("UnityEngine.AudioListener").GetProperty("volume").GetValue(null));
         }
 
         [Fact]

@@ -59,7 +59,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DisablingRestoresAndStopsListeningAndAnUnloadedJigWaitsForTheEvent()
+        public void DisablingRestoresAndStopsListeningAndAnUnloadedJigWaitsForTheEventAndItsStageCount()
         {
             Player.Wait(1.3f);
             s.Tutorial.gameObject.SetActive(false);
@@ -75,6 +75,9 @@ namespace Tests
             Wait(1.6f, -70, 60);
             s.StageManager.GoToStage(0);
             Wait(1.6f, -45, 60);
+            s.StageManager.StageCount = 5;
+            s.StageManager.GoToStage(4);
+            Wait(1.6f, -70, 35);
         }
 
         [Fact]

@@ -64,6 +64,9 @@ public class JigExampleTutorialController : MonoBehaviour
         _circleSequence.Kill();
 
         RectTransform circleTarget = null;
+        // The stage count is read on every change, since a jig that loads after the enable only
+        // sets it then.
+        _stepCount = JigSingleton<StageManager>.Instance.StageCount;
 
         // arg1 must be a boxed int stage index; any other type throws here. A single-stage jig
         // only takes the first branch.

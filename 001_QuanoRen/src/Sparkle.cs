@@ -117,7 +117,12 @@ public class Sparkle : MonoBehaviour
 
     public bool IsUpdateReady()
     {
-        // Calls native code even when initialisation failed.
+        // Guards the native query like the others, so it is never reached before a successful
+        // initialise.
+        if (!sparkleInitialized)
+        {
+            return false;
+        }
         return _updateReadyOnQuit || SparkleUnity_IsUpdateReadyToInstall();
     }
 

@@ -241,6 +241,10 @@ namespace Codex.ComputerUseBridge
 
         private static class NativeEvents
         {
+            // Set once the monitor is installed; until then the queries below answer that there
+            // is no native event, so the module stays on Unity input.
+            private static bool installed;
+
             [DllImport("CodexComputerUseNativeEvents")]
             private static extern void CodexComputerUseInstallEventMonitor();
 
@@ -275,6 +279,7 @@ namespace Codex.ComputerUseBridge
                 try
                 {
                     CodexComputerUseInstallEventMonitor();
+                    installed = true;
                     return true;
                 }
                 catch (Exception exception)
@@ -287,6 +292,10 @@ namespace Codex.ComputerUseBridge
             public static bool TryGetLastMouseEvent(out Vector2 position)
             {
                 position = Vector2.zero;
+                if (!installed)
+                {
+                    return false;
+                }
 
                 float x;
                 float y;
@@ -305,6 +314,10 @@ namespace Codex.ComputerUseBridge
             {
                 position = Vector2.zero;
                 type = 0;
+                if (!installed)
+                {
+                    return false;
+                }
 
                 float x;
                 float y;

@@ -208,8 +208,12 @@ namespace UnityEngine
         public static CursorLockMode lockState { get; set; }
     }
 
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1 }
+
     public static class Application
     {
+        /// <summary>The player stands in for the macOS one, whose native libraries stubs/native provides.</summary>
+        public static RuntimePlatform platform => RuntimePlatform.OSXPlayer;
         public static event Action<bool> focusChanged;
         internal static void SetFocus(bool focused) => focusChanged?.Invoke(focused);
     }

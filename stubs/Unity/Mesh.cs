@@ -1,9 +1,11 @@
-// Stand-in of Unity's Mesh, MeshFilter and mesh data snapshots (UnityEngine) and of Unity.Collections' NativeArray.
+// Stand-in of Unity's Mesh, MeshFilter, mesh data snapshots and index format (UnityEngine, .Rendering) and of Unity.Collections' NativeArray.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Unity.Collections;
+using UnityEngine.Rendering;
 
 namespace Unity.Collections
 {
@@ -28,6 +30,11 @@ namespace Unity.Collections.LowLevel.Unsafe
 {
     [AttributeUsage(AttributeTargets.Field)]
     public class NativeDisableContainerSafetyRestrictionAttribute : Attribute { }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum IndexFormat { UInt16, UInt32 }
 }
 
 namespace UnityEngine
@@ -83,9 +90,12 @@ namespace UnityEngine
             }
 
             public int vertexCount => vertices.Length;
+            /// <summary>Unity's default; nothing here asks for 32-bit indices.</summary>
+            public IndexFormat indexFormat => IndexFormat.UInt16;
             public SubMeshDescriptor GetSubMesh(int index) => new SubMeshDescriptor { indexCount = submeshes[index].Length };
+            /// <summary>The raw 16-bit index buffer, read as T.</summary>
             public NativeArray<T> GetIndexData<T>() where T : struct =>
-                new NativeArray<T>(submeshes.SelectMany(s => s).Select(i => (T)Convert.ChangeType(i, typeof(T))).ToArray());
+                new NativeArray<T>(MemoryMarshal.Cast<ushort, T>(submeshes.SelectMany(s => s).Select(i => (ushort)i).ToArray()).ToArray());
             public void GetVertices(NativeArray<Vector3> outVertices) => vertices.CopyTo(outVertices.items, 0);
             public void GetNormals(NativeArray<Vector3> outNormals) => normals.CopyTo(outNormals.items, 0);
             public void GetUVs(int channel, NativeArray<Vector2> outUVs) => uv.CopyTo(outUVs.items, 0);

@@ -26,7 +26,8 @@ namespace QuanoRen
         private Matrix4x4 rotationMatrix;
         bool _clicked;
         bool _planeSelected;
-        bool _visible;
+        // Arrows start shown, so one that starts edge-on fades out on its first frame.
+        bool _visible = true;
         [SerializeField] protected Axis _axis;
         public virtual void DoAction(Vector3 value)
         {
@@ -115,7 +116,9 @@ namespace QuanoRen
 
             if ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended) || Input.GetMouseButtonUp(0))
             {
-                StopUsingGizmo();
+                // Only the arrow being dragged lets go; the others leave the shared flags alone.
+                if (_clicked)
+                    StopUsingGizmo();
             }
             else if ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began) || Input.GetMouseButtonDown(0))
             {

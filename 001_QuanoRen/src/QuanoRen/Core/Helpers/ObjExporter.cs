@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -54,8 +55,9 @@ namespace QuanoRen.Core.Helpers
 
                 int vertexCount = md.vertexCount;
                 int indexCount;
-                var indices = md.GetIndexData<uint>();
-                indexCount = indices.Length;
+                // The index buffer is read in its own format: 16-bit indices read as 32-bit would
+                // halve the count.
+                indexCount = md.indexFormat == UnityEngine.Rendering.IndexFormat.UInt16 ? md.GetIndexData<ushort>().Length : md.GetIndexData<uint>().Length;
                 // TempJob allocations must be disposed; all four are released below before
                 // returning.
                 tempVertices = new Unity.Collections.NativeArray<Vector3>(vertexCount, Unity.Collections.Allocator.TempJob);
@@ -71,15 +73,15 @@ namespace QuanoRen.Core.Helpers
                 sb.Append("o ").Append(mf.name).Append("\n");
                 foreach (Vector3 v in tempVertices)
                 {
-                    sb.Append(string.Format("v {0} {1} {2}\n", sx * v.x, v.y, v.z));
+                    sb.Append(string.Format(CultureInfo.InvariantCulture, "v {0} {1} {2}\n", sx * v.x, v.y, v.z));
                 }
                 foreach (Vector3 v in tempNormals)
                 {
-                    sb.Append(string.Format("vn {0} {1} {2}\n", sn * v.x, v.y, v.z));
+                    sb.Append(string.Format(CultureInfo.InvariantCulture, "vn {0} {1} {2}\n", sn * v.x, v.y, v.z));
                 }
                 foreach (Vector2 v in tempUvs)
                 {
-                    sb.Append(string.Format("vt {0} {1}\n", v.x, v.y));
+                    sb.Append(string.Format(CultureInfo.InvariantCulture, "vt {0} {1}\n", v.x, v.y));
                 }
                 // Faces from every submesh go into the same object, with no group or material
                 // lines between them.
@@ -121,15 +123,15 @@ namespace QuanoRen.Core.Helpers
                 sb.Append("o ").Append(mf.name).Append("\n");
                 foreach (Vector3 v in m.vertices)
                 {
-                    sb.Append(string.Format("v {0} {1} {2}\n", v.x, v.y, v.z));
+                    sb.Append(string.Format(CultureInfo.InvariantCulture, "v {0} {1} {2}\n", v.x, v.y, v.z));
                 }
                 foreach (Vector3 v in m.normals)
                 {
-                    sb.Append(string.Format("vn {0} {1} {2}\n", v.x, v.y, v.z));
+                    sb.Append(string.Format(CultureInfo.InvariantCulture, "vn {0} {1} {2}\n", v.x, v.y, v.z));
                 }
                 foreach (Vector2 v in m.uv)
                 {
-                    sb.Append(string.Format("vt {0} {1}\n", v.x, v.y));
+                    sb.Append(string.Format(CultureInfo.InvariantCulture, "vt {0} {1}\n", v.x, v.y));
                 }
                 for (int material = 0; material < m.subMeshCount; material++)
                 {

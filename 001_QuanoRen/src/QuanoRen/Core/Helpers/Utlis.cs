@@ -220,11 +220,15 @@ namespace QuanoRen.Core.Helpers.Utilities
         static extern int dlclose(nint library);
     
         /// <summary>
-        /// Runs before the first scene loads. Unsubscribing first keeps a single handler if this
-        /// runs again in the same domain.
+        /// Runs before the first scene loads, on macOS only, where the libraries above exist.
+        /// Unsubscribing first keeps a single handler if this runs again in the same domain.
         /// </summary>
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
         static void Initialize() {
+            if(UnityEngine.Application.platform != RuntimePlatform.OSXPlayer && UnityEngine.Application.platform != RuntimePlatform.OSXEditor) {
+                return;
+            }
+
             Apply();
             UnityEngine.Application.focusChanged -= OnFocusChanged;
             UnityEngine.Application.focusChanged += OnFocusChanged;

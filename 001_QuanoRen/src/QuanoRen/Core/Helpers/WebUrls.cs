@@ -159,6 +159,6 @@ public class WebUrls
 
     public const string EMBED_JIG_NOTIFICATION_URL = "https://www.vendor.example/features/embedded-viewing?internal-user=1&utm_source=internal-quanoren-app&utm_campaign=onboarding&utm_medium=app-alerts";
 
-    public const string JIG_CAPACITY_NOTIFICATION_URL = "https://www.vendor.example/help-center/create?internal-quanoren-app?internal-user=1&utm_source=internal-quanoren-app&utm_campaign=free+plan+jig+limit&utm_medium=app";
+    public const string JIG_CAPACITY_NOTIFICATION_URL = "https://www.vendor.example/help-center/create?internal-quanoren-app&internal-user=1&utm_source=internal-quanoren-app&utm_campaign=free+plan+jig+limit&utm_medium=app";
 }
 }
