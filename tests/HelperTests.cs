@@ -84,13 +84,22 @@ namespace Tests
             Assert.Equal(plain, File.ReadAllText(path));
             File.Delete(path);
 
+            InGermanRegion(() =>
+            {
+                Assert.Equal(plain, ObjExporter.MeshToString(mf));
+                Assert.Equal(plain, ObjExporter.MeshToString(mf, old: true));
+            });
+        }
+
+        /// <summary>Runs the action with the macOS number format applied from de_DE, then puts locale and cultures back.</summary>
+        static void InGermanRegion(Action action)
+        {
             var (culture, defaultCulture, lcAll) = (CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture, Environment.GetEnvironmentVariable("LC_ALL"));
             try
             {
                 SparkleTests.Env("LC_ALL", "de_DE.UTF-8");
                 MacOSNumberFormat.Apply();
-                Assert.Equal(plain, ObjExporter.MeshToString(mf));
-                Assert.Equal(plain, ObjExporter.MeshToString(mf, old: true));
+                action();
             }
             finally
             {
@@ -141,26 +150,17 @@ namespace Tests
         public void AppliesMacNumberFormatAndAgainOnFocus()
         {
             Scene.Build();
-            var (culture, defaultCulture, lcAll) = (CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture, Environment.GetEnvironmentVariable("LC_ALL"));
             string Separators() => string.Join("|", new[] { CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture }
                 .Select(c => c.NumberFormat.NumberDecimalSeparator + c.NumberFormat.NumberGroupSeparator));
-            try
+            InGermanRegion(() =>
             {
-                SparkleTests.Env("LC_ALL", "de_DE.UTF-8");
-                MacOSNumberFormat.Apply();
                 Assert.Equal(",.|,.", Separators());
                 SparkleTests.Env("LC_ALL", "C.UTF-8");
                 Player.SetFocus(false);
                 Assert.Equal(",.|,.", Separators());
                 Player.SetFocus(true);
                 Assert.Equal(".|.", Separators());
-            }
-            finally
-            {
-                SparkleTests.Env("LC_ALL", lcAll);
-                CultureInfo.CurrentCulture = culture;
-                CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
-            }
+            });
         }
 
         [Fact]

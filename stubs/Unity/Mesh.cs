@@ -34,7 +34,7 @@ namespace Unity.Collections.LowLevel.Unsafe
 
 namespace UnityEngine.Rendering
 {
-    public enum IndexFormat { UInt16, UInt32 }
+    public enum IndexFormat { UInt16 }
 }
 
 namespace UnityEngine
