@@ -11,7 +11,7 @@ namespace Unity.Collections
 {
     public enum Allocator { TempJob }
 
-    /// <summary>Backed by a managed array; Reinterpret keeps the element type.</summary>
+    /// <summary>Backed by a managed array.</summary>
     public struct NativeArray<T> : IDisposable, IEnumerable<T> where T : struct
     {
         internal T[] items;
@@ -19,7 +19,6 @@ namespace Unity.Collections
         internal NativeArray(T[] items) => this.items = items;
         public int Length => items.Length;
         public T this[int index] => items[index];
-        public NativeArray<U> Reinterpret<U>() where U : struct => (NativeArray<U>)(object)this;
         public void Dispose() => items = null;
         public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)items).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -54,10 +54,9 @@ namespace QuanoRen.Core.Helpers
                 Mesh.MeshData md = mda[0];
 
                 int vertexCount = md.vertexCount;
-                int indexCount;
                 // The index buffer is read in its own format: 16-bit indices read as 32-bit would
                 // halve the count.
-                indexCount = md.indexFormat == UnityEngine.Rendering.IndexFormat.UInt16 ? md.GetIndexData<ushort>().Length : md.GetIndexData<uint>().Length;
+                int indexCount = md.indexFormat == UnityEngine.Rendering.IndexFormat.UInt16 ? md.GetIndexData<ushort>().Length : md.GetIndexData<uint>().Length;
                 // TempJob allocations must be disposed; all four are released below before
                 // returning.
                 tempVertices = new Unity.Collections.NativeArray<Vector3>(vertexCount, Unity.Collections.Allocator.TempJob);
@@ -65,9 +64,9 @@ namespace QuanoRen.Core.Helpers
                 tempUvs = new Unity.Collections.NativeArray<Vector2>(vertexCount, Unity.Collections.Allocator.TempJob);
                 tempIndices = new Unity.Collections.NativeArray<int>(indexCount, Unity.Collections.Allocator.TempJob);
 
-                md.GetVertices(tempVertices.Reinterpret<Vector3>());
-                md.GetNormals(tempNormals.Reinterpret<Vector3>());
-                md.GetUVs(0, tempUvs.Reinterpret<Vector2>());
+                md.GetVertices(tempVertices);
+                md.GetNormals(tempNormals);
+                md.GetUVs(0, tempUvs);
                 md.GetIndices(tempIndices, 0);
 
                 sb.Append("o ").Append(mf.name).Append("\n");
