@@ -50,10 +50,10 @@ public class PlaneMarkerController : MonoBehaviour
         // Parks the marker 2 units in front of the camera when no plane is hit.
         transform.DOMove(_cameraTransform.position + _cameraTransform.forward * 2, 0.3f);
 
-        Vector3 headRotationWithoutXandZ = _cameraTransform.rotation.eulerAngles;
+        Vector3 headRotation = _cameraTransform.rotation.eulerAngles;
         // Tilting camera pitch by -89 degrees lays the marker nearly flat to face the view; roll
         // is dropped.
-        Vector3 targetRotation = new Vector3(headRotationWithoutXandZ.x - 89, headRotationWithoutXandZ.y, 0);
+        Vector3 targetRotation = new Vector3(headRotation.x - 89, headRotation.y, 0);
         transform.DORotate(targetRotation, 0.3f, RotateMode.Fast);
     }
 

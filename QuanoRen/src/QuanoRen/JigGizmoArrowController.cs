@@ -59,7 +59,7 @@ namespace QuanoRen
                 var angle = Vector3.Angle(ray.direction, transform.up);
                 // The _visible flag makes each fade start only once per state change, not every
                 // frame.
-                if(angle < 0+ _minVisibleAngle || angle > 180- _minVisibleAngle)
+                if(angle < _minVisibleAngle || angle > 180 - _minVisibleAngle)
                 {
                     if(_visible)
                     {
@@ -76,7 +76,7 @@ namespace QuanoRen
                 }
                 else
                 {
-                    if(angle >= 0+ _minVisibleAngle && angle <= 180- _minVisibleAngle)
+                    if(angle >= _minVisibleAngle && angle <= 180 - _minVisibleAngle)
                     {
                         if(!_visible)
                         {
@@ -188,7 +188,7 @@ namespace QuanoRen
             // The delta is measured from the previous frame, not from the press point. _mouseDown
             // is updated even when the frame is skipped, so camera motion does not pile up into
             // one jump.
-            var threeAxis = pointerPos - _mouseDown;
+            var delta = pointerPos - _mouseDown;
             _mouseDown = pointerPos;
 
             var cameraMoving = Camera.main.GetComponent<bl_CameraOrbit>().CameraIsMoving();
@@ -199,21 +199,21 @@ namespace QuanoRen
             {
                 // Each frame's step is clamped to ±2 local units, which limits jumps when the ray
                 // nearly grazes the drag plane.
-                threeAxis.x = Mathf.Clamp(threeAxis.x, -2f, 2f);
-                threeAxis.y = 0f;
-                threeAxis.z = 0f;
+                delta.x = Mathf.Clamp(delta.x, -2f, 2f);
+                delta.y = 0f;
+                delta.z = 0f;
             }
             else if (_axis == Axis.Y)
             {
-                threeAxis.x = 0f;
-                threeAxis.y = Mathf.Clamp(threeAxis.y, -2f, 2f);
-                threeAxis.z = 0f;
+                delta.x = 0f;
+                delta.y = Mathf.Clamp(delta.y, -2f, 2f);
+                delta.z = 0f;
             }
             else if (_axis == Axis.Z)
             {
-                threeAxis.x = 0f;
-                threeAxis.y = 0f;
-                threeAxis.z = Mathf.Clamp(threeAxis.z, -2f, 2f);
+                delta.x = 0f;
+                delta.y = 0f;
+                delta.z = Mathf.Clamp(delta.z, -2f, 2f);
             }
             else if (_axis.HasFlag(Axis.All))
             {
@@ -221,7 +221,7 @@ namespace QuanoRen
             }
 
             // Axis.All passes the unconstrained 3D delta.
-            DoAction(threeAxis * GizmoController.Sensitivity);
+            DoAction(delta * GizmoController.Sensitivity);
         }
         private void StopUsingGizmo()
         {
@@ -243,7 +243,7 @@ namespace QuanoRen
         private Vector3 GetPointerPosition(Vector2 pointerPosition)
         {
             Ray ray = Camera.main.ScreenPointToRay(pointerPosition);
-            float distanceOutVariable = 0F;
+            float distance = 0F;
 
             // The drag plane is chosen once per drag. Of the two planes containing the arrow's
             // axis, it takes the one the ray meets most head-on. For example, a ray 80 degrees
@@ -253,58 +253,58 @@ namespace QuanoRen
             {
                 if (_axis == Axis.X)
                 {
-                    planeXY.Raycast(ray, out distanceOutVariable);
+                    planeXY.Raycast(ray, out distance);
                     var pointerAngleXY = Mathf.Abs(90.0f - Vector3.Angle(ray.direction, planeXY.normal));
 
-                    planeXZ.Raycast(ray, out distanceOutVariable);
+                    planeXZ.Raycast(ray, out distance);
                     var pointerAngleXZ = Mathf.Abs(90.0f - Vector3.Angle(ray.direction, planeXZ.normal));
 
                     if (pointerAngleXY > pointerAngleXZ)
                     {
-                        _planeSelected = planeXY.Raycast(ray, out distanceOutVariable);
+                        _planeSelected = planeXY.Raycast(ray, out distance);
                         CurrentPlane = planeXY;
                     }
                     else
                     {
-                        _planeSelected = planeXZ.Raycast(ray, out distanceOutVariable);
+                        _planeSelected = planeXZ.Raycast(ray, out distance);
                         CurrentPlane = planeXZ;
                     }
                 }
                 else if (_axis == Axis.Y)
                 {
-                    planeXY.Raycast(ray, out distanceOutVariable);
+                    planeXY.Raycast(ray, out distance);
                     var pointerAngleXY = Mathf.Abs(90.0f - Vector3.Angle(ray.direction, planeXY.normal));
 
-                    planeYZ.Raycast(ray, out distanceOutVariable);
+                    planeYZ.Raycast(ray, out distance);
                     var pointerAngleYZ = Mathf.Abs(90.0f - Vector3.Angle(ray.direction, planeYZ.normal));
 
                     if (pointerAngleXY > pointerAngleYZ)
                     {
-                        _planeSelected = planeXY.Raycast(ray, out distanceOutVariable);
+                        _planeSelected = planeXY.Raycast(ray, out distance);
                         CurrentPlane = planeXY;
                     }
                     else
                     {
-                        _planeSelected = planeYZ.Raycast(ray, out distanceOutVariable);
+                        _planeSelected = planeYZ.Raycast(ray, out distance);
                         CurrentPlane = planeYZ;
                     }
                 }
                 else if (_axis == Axis.Z)
                 {
-                    planeXZ.Raycast(ray, out distanceOutVariable);
+                    planeXZ.Raycast(ray, out distance);
                     var pointerAngleXZ = Mathf.Abs(90.0f - Vector3.Angle(ray.direction, planeXZ.normal));
 
-                    planeYZ.Raycast(ray, out distanceOutVariable);
+                    planeYZ.Raycast(ray, out distance);
                     var pointerAngleYZ = Mathf.Abs(90.0f - Vector3.Angle(ray.direction, planeYZ.normal));
 
                     if (pointerAngleXZ > pointerAngleYZ)
                     {
-                        _planeSelected = planeXZ.Raycast(ray, out distanceOutVariable);
+                        _planeSelected = planeXZ.Raycast(ray, out distance);
                         CurrentPlane = planeXZ;
                     }
                     else
                     {
-                        _planeSelected = planeYZ.Raycast(ray, out distanceOutVariable);
+                        _planeSelected = planeYZ.Raycast(ray, out distance);
                         CurrentPlane = planeYZ;
                     }
                 }
@@ -313,12 +313,12 @@ namespace QuanoRen
             {
                 // If the ray misses the chosen plane, the distance is left at 0, so the point
                 // falls at the ray origin.
-                CurrentPlane.Raycast(ray, out distanceOutVariable);
+                CurrentPlane.Raycast(ray, out distance);
             }
 
 
-            hitPoint = ray.GetPoint(distanceOutVariable);
-            _distance = distanceOutVariable;
+            hitPoint = ray.GetPoint(distance);
+            _distance = distance;
             return rotationMatrix.inverse.MultiplyPoint(hitPoint);
         }
 
