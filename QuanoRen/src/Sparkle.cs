@@ -43,39 +43,21 @@ public class Sparkle : MonoBehaviour
     /// </summary>
     bool _updateReadyOnQuit = false;
 
-
     //============================================================================
     // Callbacks
     //============================================================================
     #region Delegates
     static DidFindValidUpdate _didFindValidUpdate = null;
 
-
-
-
     static WillDownloadUpdate _willDownloadUpdate = null;
-
-
-
 
     static DidDownloadUpdate _didDownloadUpdate = null;
 
-
-
-
     static WillInstallUpdate _willInstallUpdate = null;
-
-
-
 
     static WillInstallUpdateOnQuit _willInstallUpdateOnQuit = null;
 
-
-
     static DidNotFindUpdate _didNotFindUpdate = null;
-
-
-
 
     static DidAbortWithError _didAbortWithError = null;
     #endregion
@@ -156,7 +138,6 @@ public class Sparkle : MonoBehaviour
         _didNotFindUpdate = OnDidNotFindUpdate;
         _didAbortWithError = OnDidAbortWithError;
     }
-
 
     /// <summary>
     /// Callbacks are registered before initialisation so events raised during or right after

@@ -15,9 +15,9 @@ namespace QuanoRen
             // Arrows are 10% thinner here than in the base gizmo. The cube is then 1.8 times the
             // resulting arrow X scale. For example, an arrow scale of 0.5 gives a cube of 0.9.
             base.SetSize(thickness * 0.9f, length);
-            var scaleValue = (_xArrow.transform.localScale.x);
+            var scaleValue = _xArrow.transform.localScale.x;
             Vector3 scaleVector = new Vector3(scaleValue, scaleValue, scaleValue);
-            Cube.transform.localScale = (scaleVector * 1.8f);
+            Cube.transform.localScale = scaleVector * 1.8f;
         }        
     }
 }

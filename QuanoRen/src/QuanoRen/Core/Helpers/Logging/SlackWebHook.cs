@@ -105,8 +105,7 @@ namespace QuanoRen.Core.Helpers.Logging
             request.timeout = 10;
 
             var data = JsonUtility.ToJson(msg);
-            var encoding = System.Text.Encoding.UTF8;
-            byte[] json = encoding.GetBytes(data);
+            byte[] json = System.Text.Encoding.UTF8.GetBytes(data);
             request.uploadHandler = new UploadHandlerRaw(json);
 
             yield return request.SendWebRequest();
